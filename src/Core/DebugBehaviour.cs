@@ -1,0 +1,14 @@
+using UnityEngine;
+using Core.Systems;
+using Core.Enitites;
+using DG.Tweening;
+
+namespace Core
+{
+    /// <summary>
+    /// Has no members, so attaching it adds no behaviour.
+    /// </summary>
+    public class DebugBehaviour : MonoBehaviour
+    {
+    }
+}
