@@ -1,7 +1,6 @@
 using UnityEngine;
 using Core.Systems;
 using Core.Enitites;
-using DG.Tweening;
 
 namespace Core
 {

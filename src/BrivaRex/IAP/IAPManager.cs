@@ -14,7 +14,7 @@ namespace BrivaRex.IAP
         private List<IAPProductInfo> purchasedProducts;
 
         private System.Action<bool> handler;
-        private global::IAP iap;
+        private IAP iap;
         
         public bool IsReady => global::EasyMobile.InAppPurchasing.IsInitialized();
         

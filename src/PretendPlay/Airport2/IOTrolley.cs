@@ -66,7 +66,7 @@ namespace PretendPlay.Airport2
             // Each loaded item gets a random z between localZ − 0.2 and localZ (−0.3 to −0.1 by
             // default), so stacked items do not share a depth.
             pos.z = Position.z + UnityEngine.Random.Range(localZ - 0.2f, localZ);
-            interactee.MoveTo(pos);
+            interactee.MoveTo(transform.InverseTransformPoint(pos));
             return true;
         }
 

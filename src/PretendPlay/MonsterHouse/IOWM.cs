@@ -1,4 +1,5 @@
 using Core.Enitites;
+using PretendPlay.Airport2;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -7,7 +7,6 @@ using UnityEngine.SceneManagement;
 using EasyMobile;
 using BrivaRex.IAP;
 using BrivaRex;
-using ExtensionMethods;
 
 namespace PretendPlay.MonsterHouse
 {
@@ -59,7 +58,7 @@ namespace PretendPlay.MonsterHouse
 
         public void GoToSpecifiedScene(int sceneIndex)
         {
-            StartCoroutine(LoadNextScreenAsynchronously(sceneIndex));
+            GameManager.Instance.StartCoroutine(LoadNextScreenAsynchronously(sceneIndex));
 
         }
 
@@ -100,7 +99,7 @@ namespace PretendPlay.MonsterHouse
             // A short wait gives the loading image a frame to appear before the scene load begins.
             yield return new WaitForSeconds(0.03f);
 
-            AsyncOperation async = SceneManager.LoadSceneAsync(screenNo);
+            AsyncOperation async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(screenNo);
             // Records the scene in history right after the load starts, before it finishes.
             GameManager.Instance.AddHistory(screenNo);
 

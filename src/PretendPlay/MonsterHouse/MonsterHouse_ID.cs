@@ -1,4 +1,3 @@
-using PretendPlay.Library.System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

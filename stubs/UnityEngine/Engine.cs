@@ -1,0 +1,454 @@
+// Stand-in for the Unity engine's player loop: the host side (scenes, frames, inspector) for the example and tests.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine;
+
+public static class Engine
+{
+    const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+    internal static readonly List<GameObject> objects = new List<GameObject>();
+    internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+    internal static readonly List<Coroutine> routines = new List<Coroutine>();
+    static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
+    static readonly List<(int index, AsyncOperation op)> loads = new List<(int, AsyncOperation)>();
+    static readonly List<Action> later = new List<Action>();
+    static readonly List<Object> doomed = new List<Object>();
+    static readonly List<(Object o, double at)> timed = new List<(Object, double)>();
+    static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+    static readonly Dictionary<Type, FieldInfo[]> serialized = new Dictionary<Type, FieldInfo[]>();
+    static string prefsPath;
+    static int hold; // > 0 while a scene builder or a copy runs: nothing wakes then
+    internal static double now;
+    internal static int scene;
+
+    public static List<Exception> Errors { get; } = new List<Exception>();
+    public static Action<string> Output = Console.WriteLine;
+    public static NetworkReachability? Reachability;
+    internal static event Action Resetting;
+
+    // Setting it loads that file into PlayerPrefs when the file exists.
+    public static string PrefsPath
+    {
+        get => prefsPath;
+        set
+        {
+            prefsPath = value;
+            if (File.Exists(value))
+                PlayerPrefs.Read(value);
+        }
+    }
+
+    public static IEnumerable<GameObject> Roots => objects.Where(g => !g.dead && !g.asset && g.transform.par is null).ToList();
+
+    public static void RegisterScene(int buildIndex, Action build) => scenes[buildIndex] = build;
+
+    public static void LoadScene(int buildIndex)
+    {
+        var build = scenes[buildIndex];
+        foreach (var g in Roots.Where(g => !g.keep))
+            Kill(g);
+        scene = buildIndex;
+        hold++;
+        try { build(); }
+        finally { hold--; }
+        foreach (var g in Roots)
+            On(g);
+    }
+
+    // One frame: scene loads, Starts, Updates, coroutines, deferred destroys.
+    public static void Step(float deltaTime = 1f / 60f)
+    {
+        Flush();
+        Time.unscaledDeltaTime = deltaTime;
+        now += Time.deltaTime = deltaTime * Time.timeScale;
+        Time.frameCount++;
+        foreach (var (index, op) in Take(loads))
+        {
+            LoadScene(index);
+            op.isDone = true;
+        }
+        foreach (var a in Take(later))
+            Try(a);
+        for (int i = 0; i < behaviours.Count; i++)
+            if (behaviours[i] is { started: false, on: true, dead: false } b)
+            {
+                b.started = true;
+                Send(b, "Start");
+            }
+        for (int i = 0, n = behaviours.Count; i < n; i++)
+            if (behaviours[i] is { started: true, on: true, dead: false } b)
+                Send(b, "Update");
+        for (int i = 0, n = routines.Count; i < n; i++)
+        {
+            var c = routines[i];
+            c.done |= c.owner.dead;
+            if (!c.done && Ready(c))
+                Advance(c);
+        }
+        routines.RemoveAll(c => c.done);
+        foreach (var t in timed.Where(t => now + 1e-6 >= t.at).ToList())
+        {
+            timed.Remove(t);
+            Destroy(t.o, 0);
+        }
+        Flush();
+        behaviours.RemoveAll(b => b.dead);
+    }
+
+    public static void Run(float seconds)
+    {
+        for (int i = (int)Math.Ceiling(seconds * 60 - 1e-3); i > 0; i--)
+            Step();
+    }
+
+    // Destroys everything without messages; registered scenes stay.
+    public static void Reset()
+    {
+        foreach (var o in objects.SelectMany(g => g.comps.Append<Object>(g)))
+            o.dead = true;
+        foreach (IList l in new IList[] { objects, behaviours, routines, loads, later, doomed, timed, Errors })
+            l.Clear();
+        PlayerPrefs.prefs.Clear();
+        Resources.cache.Clear();
+        hold = scene = Time.frameCount = 0;
+        now = 0;
+        Time.timeScale = 1;
+        Time.deltaTime = Time.unscaledDeltaTime = 1f / 60f;
+        prefsPath = null;
+        Reachability = null;
+        Random.InitState(0);
+        Resetting?.Invoke();
+    }
+
+    // Sets a field or property by name, of any visibility, as the inspector would.
+    public static void SetField(object target, string name, object value)
+    {
+        for (var t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(name, All) ?? t.GetField("<" + name + ">k__BackingField", All);
+            var p = t.GetProperty(name, All);
+            if (f != null)
+                f.SetValue(target, value);
+            else if (p?.SetMethod != null)
+                p.SetValue(target, value);
+            else
+                continue;
+            return;
+        }
+        throw new MissingMemberException(target.GetType().Name, name);
+    }
+
+    // Makes a prefab asset: outside every scene, never woken, not found by queries; Instantiate gives live copies.
+    public static T Asset<T>(T go) where T : Object
+    {
+        var g = GO(go);
+        Off(g);
+        g.transform.par?.kids.Remove(g.transform);
+        g.transform.par = null;
+        foreach (var x in g.Tree(true))
+            x.asset = true;
+        return go;
+    }
+
+    public static void Pause(bool paused)
+    {
+        foreach (var c in Find<Component>().Where(c => c.awoken))
+            Send(c, "OnApplicationPause", paused);
+    }
+
+    internal static void Print(string line) => Output?.Invoke(line);
+    internal static void Later(Action a) => later.Add(a);
+    internal static GameObject GO(Object o) => o as GameObject ?? (o as Component)?.go;
+
+    static T[] Take<T>(List<T> l)
+    {
+        var a = l.ToArray();
+        l.Clear();
+        return a;
+    }
+
+    // Live, active scene objects and their components, in creation order.
+    internal static IEnumerable<T> Find<T>() where T : Object
+    {
+        foreach (var g in objects.ToArray())
+            if (!g.dead && !g.asset && g.activeInHierarchy)
+                foreach (var o in g.comps.Prepend<Object>(g).OfType<T>())
+                    yield return o;
+    }
+
+    static void Try(Action a)
+    {
+        try
+        {
+            a();
+        }
+        catch (Exception e)
+        {
+            Errors.Add(e);
+            Debug.LogException(e);
+        }
+    }
+
+    // A message method found by name on the runtime type or its bases; an IEnumerator result runs as a coroutine.
+    internal static void Send(Component c, string name, object arg = null)
+    {
+        if (c is not MonoBehaviour mb)
+            return;
+        var key = (c.GetType(), name);
+        if (!messages.TryGetValue(key, out var m))
+        {
+            var types = arg == null ? Type.EmptyTypes : new[] { arg.GetType() };
+            for (var t = key.Item1; m == null && t != typeof(MonoBehaviour); t = t.BaseType)
+                m = t.GetMethod(name, All, null, types, null);
+            messages[key] = m;
+        }
+        if (m != null)
+            Try(() =>
+            {
+                if (m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, arg == null ? null : new[] { arg }, null) is IEnumerator e)
+                    mb.StartCoroutine(e);
+            });
+    }
+
+    static bool Live(GameObject g)
+    {
+        for (var t = g.transform; t is not null; t = t.par)
+            if (t.go.doomed)
+                return false;
+        return hold == 0 && !g.asset && !g.dead && g.activeInHierarchy;
+    }
+
+    internal static void WakeNew(Component c)
+    {
+        if (Live(c.go))
+            Wake(c);
+    }
+
+    static void Wake(Component c)
+    {
+        if (c.dead || c.doomed)
+            return;
+        if (!c.awoken)
+        {
+            c.awoken = true;
+            Send(c, "Awake");
+        }
+        if (c.Enabled && !c.dead && c.go.activeInHierarchy)
+            Toggle(c, true);
+    }
+
+    internal static void Toggle(Component c, bool on)
+    {
+        if (c.on == on)
+            return;
+        c.on = on;
+        Send(c, on ? "OnEnable" : "OnDisable");
+    }
+
+    // Wakes what has not woken and enables what is enabled, parents before children.
+    internal static void On(GameObject g)
+    {
+        if (!Live(g))
+            return;
+        foreach (var c in g.comps.ToArray())
+            if (g.activeInHierarchy)
+                Wake(c);
+        foreach (var k in g.transform.kids.ToArray())
+            On(k.go);
+    }
+
+    internal static void Off(GameObject g)
+    {
+        foreach (var c in g.comps.ToArray())
+        {
+            Toggle(c, false);
+            (c as MonoBehaviour)?.StopAllCoroutines();
+        }
+        foreach (var k in g.transform.kids.ToArray())
+            Off(k.go);
+    }
+
+    internal static void Destroy(Object o, float t)
+    {
+        if (!o)
+            return;
+        if (t > 0)
+            timed.Add((o, now + t));
+        else
+            doomed.Add(o);
+        o.doomed |= t <= 0;
+    }
+
+    static void Flush()
+    {
+        while (doomed.Count > 0)
+            foreach (var o in Take(doomed))
+                Kill(o);
+    }
+
+    internal static void Kill(Object o)
+    {
+        if (o is Transform || !o)
+            return;
+        var g = o as GameObject;
+        var tree = g?.Tree(true).ToArray() ?? new GameObject[0];
+        var comps = g is null ? o is Component c ? new[] { c } : new Component[0] : tree.SelectMany(x => x.comps).ToArray();
+        foreach (var x in comps)
+        {
+            Toggle(x, false);
+            (x as MonoBehaviour)?.StopAllCoroutines();
+        }
+        foreach (var x in comps.Where(x => x.awoken))
+            Send(x, "OnDestroy");
+        foreach (var x in comps)
+        {
+            x.dead = true;
+            x.go.comps.Remove(x);
+        }
+        foreach (var x in tree)
+            x.dead = true;
+        o.dead = true;
+        g?.transform.par?.kids.Remove(g.transform);
+        objects.RemoveAll(x => x.dead);
+    }
+
+    internal static AsyncOperation LoadLater(int index)
+    {
+        if (!scenes.ContainsKey(index))
+        {
+            Debug.LogError("Scene with build index " + index + " couldn't be loaded: it is not registered.");
+            return null;
+        }
+        var op = new AsyncOperation();
+        loads.Add((index, op));
+        return op;
+    }
+
+    internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator e)
+    {
+        if (!mb.go.activeInHierarchy || !mb)
+        {
+            Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
+            return null;
+        }
+        var co = new Coroutine { e = e, owner = mb };
+        routines.Add(co);
+        Advance(co);
+        return co;
+    }
+
+    static void Advance(Coroutine co)
+    {
+        bool more = false;
+        Try(() => more = co.e.MoveNext());
+        if (co.done |= !more)
+            return;
+        co.wait = co.e.Current is IEnumerator inner ? StartRoutine(co.owner, inner) : co.e.Current;
+        if (co.wait is WaitForSeconds s)
+            co.until = now + s.seconds;
+    }
+
+    static bool Ready(Coroutine co) => co.wait switch
+    {
+        WaitForSeconds => now + 1e-6 >= co.until,
+        AsyncOperation a => a.isDone,
+        Coroutine c => c.done,
+        _ => true
+    };
+
+    // A deep copy of a GameObject hierarchy whose references into the copied hierarchy point at the copy.
+    internal static Object Clone(Object o, Transform parent)
+    {
+        if (!o)
+            throw new ArgumentException("The Object you want to instantiate is null.");
+        var src = GO(o);
+        var map = new Dictionary<Object, Object>();
+        if (src is null)
+            return map[o] = o.Dup();
+        hold++;
+        try
+        {
+            var t = Copy(src, map).transform;
+            foreach (var (s, d) in map.Where(p => p.Key is not (Transform or GameObject)))
+                CopyFields(s, d, map, 0);
+            var st = src.transform;
+            t.localPosition = st.position;
+            t.localEulerAngles.z = st.rot;
+            t.localScale = st.lossyScale;
+            t.SetParent(parent, false);
+        }
+        finally { hold--; }
+        map[o].name += "(Clone)";
+        On(GO(map[o]));
+        return map[o];
+    }
+
+    static GameObject Copy(GameObject s, Dictionary<Object, Object> map)
+    {
+        var g = new GameObject(s.name) { tag = s.tag, layer = s.layer, act = s.act };
+        Transform st = s.transform, t = g.transform;
+        map[s] = g;
+        map[st] = t;
+        (t.localPosition, t.localEulerAngles, t.localScale) = (st.localPosition, st.localEulerAngles, st.localScale);
+        foreach (var c in s.comps.Skip(1))
+            map[c] = g.Attach((Component)Activator.CreateInstance(c.GetType()));
+        foreach (var k in st.kids)
+        {
+            var kt = Copy(k.go, map).transform;
+            kt.par = t;
+            t.kids.Add(kt);
+        }
+        return g;
+    }
+
+    // The fields Unity would serialize: public or [SerializeField] (also on an auto-property), not [NonSerialized], not readonly.
+    static FieldInfo[] Fields(Type type)
+    {
+        if (serialized.TryGetValue(type, out var l))
+            return l;
+        var all = new List<FieldInfo>();
+        for (var t = type; t != null && t != typeof(Object); t = t.BaseType)
+            all.AddRange(t.GetFields(All));
+        return serialized[type] = all.Where(f => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField))
+            || f.Name.StartsWith("<") && f.DeclaringType.GetProperty(f.Name[1..f.Name.IndexOf('>')], All)?.IsDefined(typeof(SerializeField)) == true)).ToArray();
+    }
+
+    static void CopyFields(object s, object d, Dictionary<Object, Object> map, int depth)
+    {
+        foreach (var f in Fields(s.GetType()))
+            f.SetValue(d, Value(f.GetValue(s), f.GetValue(d), map, depth));
+    }
+
+    static object Value(object v, object own, Dictionary<Object, Object> map, int depth)
+    {
+        var t = v?.GetType();
+        switch (v)
+        {
+            case null or string or ValueType:
+                return v;
+            case Object o:
+                return map.GetValueOrDefault(o, o);
+            case Array a:
+                var n = Array.CreateInstance(t.GetElementType(), a.Length);
+                for (int i = 0; i < a.Length; i++)
+                    n.SetValue(Value(a.GetValue(i), null, map, depth), i);
+                return n;
+            case IList l when t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>):
+                var nl = (IList)Activator.CreateInstance(t);
+                foreach (var e in l)
+                    nl.Add(Value(e, null, map, depth));
+                return nl;
+        }
+        // A [Serializable] class of the game's own: a member-wise copy, one level deep; anything else keeps the copy's own value.
+        if (depth > 0 || !t.IsDefined(typeof(SerializableAttribute), false) || v is Delegate || (t.Namespace ?? "").StartsWith("System"))
+            return own;
+        var c = Activator.CreateInstance(t, true);
+        CopyFields(v, c, map, 1);
+        return c;
+    }
+}

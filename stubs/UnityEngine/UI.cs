@@ -1,0 +1,87 @@
+// Stand-in for Unity UI, TextMesh Pro, the event system and the scene manager: plain data, nothing drawn.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace UnityEngine.UI
+{
+    public class Graphic : Behaviour
+    {
+        public Color color = Color.white;
+    }
+
+    public class Text : Graphic
+    {
+        public string text = "";
+        public Font font;
+    }
+
+    public class Image : Graphic
+    {
+        public Sprite sprite;
+    }
+
+    public class Canvas : Behaviour { }
+
+    public class Button : Behaviour
+    {
+        public bool interactable = true;
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+        public class ButtonClickedEvent
+        {
+            readonly List<Action> calls = new List<Action>();
+            public void AddListener(Action call) => calls.Add(call);
+            public void RemoveListener(Action call) => calls.Remove(call);
+            public void RemoveAllListeners() => calls.Clear();
+
+            public void Invoke()
+            {
+                foreach (var c in calls.ToArray())
+                    c();
+            }
+        }
+    }
+}
+
+namespace TMPro
+{
+    public class TextMeshProUGUI : UnityEngine.UI.Graphic
+    {
+        public string text = "";
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem : Behaviour { }
+
+    public class PointerEventData
+    {
+        public PointerEventData(EventSystem eventSystem) { }
+        public Vector2 position { get; set; }
+        public int pointerId { get; set; }
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public int buildIndex { get; internal set; }
+    }
+
+    // A load happens at the start of the next Engine.Step: what is not DontDestroyOnLoad goes, the registered builder runs.
+    public static class SceneManager
+    {
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Engine.LoadLater(sceneBuildIndex);
+        public static void LoadScene(int sceneBuildIndex) => Engine.LoadLater(sceneBuildIndex);
+        public static Scene GetActiveScene() => new Scene { buildIndex = Engine.scene };
+    }
+}
