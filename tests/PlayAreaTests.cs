@@ -2,10 +2,12 @@ using System.Collections.Generic;
 using Airport2;
 using Core;
 using Core.Enitites;
+using Core.Systems;
 using Example;
 using Library.Extensions;
 using PretendPlay.Airport2;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Game.Tests
 {
@@ -139,6 +141,20 @@ namespace Game.Tests
             Tap(remote.Position.x, remote.Position.y);
             Assert.Equal(1, Find<Core.Enitites.IOTV>("TV").currentState);
             Assert.True(Logged("[sound] remote"));
+        }
+
+        [Fact]
+        public void PauseLetsGoOfTheDraggedObject()
+        {
+            Enter(1);
+            var area = Host.Area;
+            var suitcase = Find<IObject>("Suitcase");
+            var press = new PointerEventData(null) { position = area.Camera.WorldToScreenPoint(suitcase.Position) };
+            ((IPointerDownHandler)area).OnPointerDown(press);
+            Assert.Equal(InteractiveSystem.DRAG_Z_ORDER, suitcase.Position.z);
+            Engine.Pause(true);
+            Assert.Equal(IObject.EMPTY, suitcase.draggingPointerId);
+            Assert.Equal("Floor", suitcase.transform.parent.name);
         }
 
         [Fact]

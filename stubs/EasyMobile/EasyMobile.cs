@@ -1,7 +1,8 @@
-// Stand-in for EasyMobile (in-app purchases and ads) and Unity IAP's ProductMetadata: it answers unpaid;
-// only the ...ForTest calls, made by a test, can complete a purchase or ready and finish an ad.
+// Stand-in for EasyMobile (in-app purchases, ads) and Unity IAP's ProductMetadata. It answers unpaid:
+// only the ...ForTest calls, made by a test, complete a purchase or ready and finish an ad.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using UnityEngine;
@@ -11,20 +12,11 @@ namespace UnityEngine.Purchasing
 {
     public class ProductMetadata
     {
-        public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
-        {
-            localizedPriceString = priceString;
-            localizedTitle = title;
-            localizedDescription = description;
-            isoCurrencyCode = currencyCode;
-            this.localizedPrice = localizedPrice;
-        }
-
-        public string localizedPriceString { get; }
-        public string localizedTitle { get; }
-        public string localizedDescription { get; }
-        public string isoCurrencyCode { get; }
-        public decimal localizedPrice { get; }
+        public string localizedPriceString { get; init; }
+        public string localizedTitle { get; init; }
+        public string localizedDescription { get; init; }
+        public string isoCurrencyCode { get; init; }
+        public decimal localizedPrice { get; init; }
     }
 }
 
@@ -32,7 +24,7 @@ namespace EasyMobile
 {
     public enum IAPProductType { Consumable, NonConsumable, Subscription }
 
-    public enum IAPStore { None, GooglePlay, AmazonAppStore, SamsungApps, MacAppStore, AppleAppStore, WinRT }
+    public enum IAPStore { None, GooglePlay, AmazonAppStore, MacAppStore, AppleAppStore }
 
     public class IAPProduct
     {
@@ -48,7 +40,7 @@ namespace EasyMobile
         public string Price { get; set; }
         public string Title { get; set; }
         public string Description { get; set; }
-        public string CurrencyCode { get; set; } = "USD";
+        public string CurrencyCode { get; set; }
         public StoreSpecificId[] StoreSpecificIds { get; set; } = new StoreSpecificId[0];
     }
 
@@ -61,22 +53,17 @@ namespace EasyMobile
     public static class EM_Settings
     {
         internal static IAPSettings settings;
-        class File { public IAPSettings InAppPurchasing { get; set; } }
+        record File(IAPSettings InAppPurchasing);
 
-        public static IAPSettings InAppPurchasing => settings ??= Read();
-
-        static IAPSettings Read()
-        {
-            var a = Resources.Load<TextAsset>("EM_Settings");
-            var o = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
-            return (a ? JsonSerializer.Deserialize<File>(a.text, o)?.InAppPurchasing : null) ?? new IAPSettings();
-        }
+        public static IAPSettings InAppPurchasing => settings ??= Resources.Load<TextAsset>("EM_Settings") is TextAsset a
+            ? JsonSerializer.Deserialize<File>(a.text, new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } }).InAppPurchasing
+            : new IAPSettings();
     }
 
     public static class InAppPurchasing
     {
         static bool ready, pending;
-        static readonly HashSet<string> owned = new HashSet<string>();
+        static readonly HashSet<string> owned = new();
 
         public static event Action InitializeSucceeded, RestoreCompleted, RestoreFailed;
         public static event Action<IAPProduct> PurchaseCompleted, PurchaseFailed, PurchaseDeferred;
@@ -93,15 +80,13 @@ namespace EasyMobile
         // Succeeds on the next frame.
         public static void InitializePurchasing()
         {
-            if (ready || pending)
-                return;
+            if (!pending)
+                Engine.Later(() =>
+                {
+                    ready = true;
+                    InitializeSucceeded?.Invoke();
+                });
             pending = true;
-            Engine.Later(() =>
-            {
-                pending = false;
-                ready = true;
-                InitializeSucceeded?.Invoke();
-            });
         }
 
         public static bool IsInitialized() => ready;
@@ -115,19 +100,18 @@ namespace EasyMobile
 
         public static void RestorePurchases()
         {
-            bool any = owned.Count > 0;
-            Engine.Print("[store] restore: " + (any ? "completed" : "failed"));
-            (any ? RestoreCompleted : RestoreFailed)?.Invoke();
+            Engine.Print("[store] restore: " + (owned.Count > 0 ? "completed" : "failed"));
+            (owned.Count > 0 ? RestoreCompleted : RestoreFailed)?.Invoke();
         }
 
-        public static ProductMetadata GetProductLocalizedData(string productName)
-        {
-            var p = Array.Find(EM_Settings.InAppPurchasing.Products, x => x.Name == productName);
-            if (!ready || p == null)
-                return null;
-            decimal.TryParse(p.Price?.TrimStart('$'), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out var price);
-            return new ProductMetadata(p.Price, p.Title, p.Description, p.CurrencyCode, price);
-        }
+        public static ProductMetadata GetProductLocalizedData(string productName) =>
+            Array.Find(EM_Settings.InAppPurchasing.Products, x => x.Name == productName) is IAPProduct p && ready
+                ? new ProductMetadata
+                {
+                    localizedPriceString = p.Price, localizedTitle = p.Title, localizedDescription = p.Description, isoCurrencyCode = p.CurrencyCode,
+                    localizedPrice = decimal.Parse(p.Price.TrimStart('$'), CultureInfo.InvariantCulture)
+                }
+                : null;
 
         // Test-only: only a test calls this, standing for a store that took the payment.
         public static void CompletePurchaseForTest(IAPProduct product)
@@ -138,22 +122,15 @@ namespace EasyMobile
         }
     }
 
-    public enum AdNetwork { None, AdColony, AdMob, AppLovin, AudienceNetwork, Chartboost, FairBid, IronSource, MoPub, TapJoy, UnityAds, Vungle }
+    public enum AdNetwork { None, AdColony, AdMob, AppLovin, Chartboost, FairBid, IronSource, UnityAds }
 
-    public enum RewardedAdNetwork
-    {
-        None = AdNetwork.None, AdColony = AdNetwork.AdColony, AdMob = AdNetwork.AdMob, AppLovin = AdNetwork.AppLovin,
-        AudienceNetwork = AdNetwork.AudienceNetwork, Chartboost = AdNetwork.Chartboost, FairBid = AdNetwork.FairBid,
-        IronSource = AdNetwork.IronSource, MoPub = AdNetwork.MoPub, TapJoy = AdNetwork.TapJoy, UnityAds = AdNetwork.UnityAds,
-        Vungle = AdNetwork.Vungle
-    }
+    // The same names at the same values as AdNetwork.
+    public enum RewardedAdNetwork { None, AdColony, AdMob, AppLovin, Chartboost, FairBid, IronSource, UnityAds }
 
     public class AdPlacement
     {
-        public static readonly AdPlacement Default = new AdPlacement("Default");
-        AdPlacement(string name) => Name = name;
-        public string Name { get; }
-        public override string ToString() => Name;
+        public static readonly AdPlacement Default = new() { Name = "Default" };
+        public string Name { get; private init; }
     }
 
     public class Advertising : MonoBehaviour
@@ -176,7 +153,7 @@ namespace EasyMobile
             ready = false;
         }
 
-        // Test-only: a test readies an ad, and later finishes the one shown.
+        // Test-only: a test readies an ad, and finishes the one shown.
         public static void SetRewardedAdReadyForTest(bool isReady) => ready = isReady;
 
         public static void FinishRewardedAdForTest(bool completed) =>

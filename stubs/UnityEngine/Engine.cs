@@ -11,15 +11,15 @@ namespace UnityEngine;
 public static class Engine
 {
     const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-    internal static readonly List<GameObject> objects = new List<GameObject>();
-    internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-    internal static readonly List<Coroutine> routines = new List<Coroutine>();
-    static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
-    static readonly List<(int index, AsyncOperation op)> loads = new List<(int, AsyncOperation)>();
-    static readonly List<Action> later = new List<Action>();
-    static readonly List<Object> doomed = new List<Object>();
-    static readonly List<(Object o, double at)> timed = new List<(Object, double)>();
-    static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+    internal static readonly List<GameObject> objects = new();
+    internal static readonly List<MonoBehaviour> behaviours = new();
+    internal static readonly List<Coroutine> routines = new();
+    static readonly Dictionary<int, Action> scenes = new();
+    static readonly List<(int index, AsyncOperation op)> loads = new();
+    static readonly List<Action> later = new();
+    static readonly List<Object> doomed = new();
+    static readonly List<(Object o, double at)> timed = new();
+    static readonly Dictionary<(Type, string), MethodInfo> messages = new();
     static readonly Dictionary<Type, FieldInfo[]> serialized = new Dictionary<Type, FieldInfo[]>();
     static string prefsPath;
     static int hold; // > 0 while a scene builder or a copy runs: nothing wakes then
@@ -92,10 +92,8 @@ public static class Engine
         }
         routines.RemoveAll(c => c.done);
         foreach (var t in timed.Where(t => now + 1e-6 >= t.at).ToList())
-        {
-            timed.Remove(t);
             Destroy(t.o, 0);
-        }
+        timed.RemoveAll(t => now + 1e-6 >= t.at);
         Flush();
         behaviours.RemoveAll(b => b.dead);
     }
@@ -183,10 +181,7 @@ public static class Engine
 
     static void Try(Action a)
     {
-        try
-        {
-            a();
-        }
+        try { a(); }
         catch (Exception e)
         {
             Errors.Add(e);
@@ -215,7 +210,7 @@ public static class Engine
             });
     }
 
-    static bool Live(GameObject g)
+    internal static bool Live(GameObject g)
     {
         for (var t = g.transform; t is not null; t = t.par)
             if (t.go.doomed)
@@ -223,13 +218,7 @@ public static class Engine
         return hold == 0 && !g.asset && !g.dead && g.activeInHierarchy;
     }
 
-    internal static void WakeNew(Component c)
-    {
-        if (Live(c.go))
-            Wake(c);
-    }
-
-    static void Wake(Component c)
+    internal static void Wake(Component c)
     {
         if (c.dead || c.doomed)
             return;
@@ -262,15 +251,15 @@ public static class Engine
             On(k.go);
     }
 
-    internal static void Off(GameObject g)
+    internal static void Off(GameObject g) => Quiet(g.Tree(true).SelectMany(x => x.comps).ToArray());
+
+    static void Quiet(Component[] comps)
     {
-        foreach (var c in g.comps.ToArray())
+        foreach (var c in comps)
         {
             Toggle(c, false);
             (c as MonoBehaviour)?.StopAllCoroutines();
         }
-        foreach (var k in g.transform.kids.ToArray())
-            Off(k.go);
     }
 
     internal static void Destroy(Object o, float t)
@@ -295,25 +284,17 @@ public static class Engine
     {
         if (o is Transform || !o)
             return;
-        var g = o as GameObject;
-        var tree = g?.Tree(true).ToArray() ?? new GameObject[0];
-        var comps = g is null ? o is Component c ? new[] { c } : new Component[0] : tree.SelectMany(x => x.comps).ToArray();
-        foreach (var x in comps)
-        {
-            Toggle(x, false);
-            (x as MonoBehaviour)?.StopAllCoroutines();
-        }
+        var tree = (o as GameObject)?.Tree(true).ToArray() ?? new GameObject[0];
+        var comps = o is Component c ? new[] { c } : tree.SelectMany(x => x.comps).ToArray();
+        Quiet(comps);
         foreach (var x in comps.Where(x => x.awoken))
             Send(x, "OnDestroy");
-        foreach (var x in comps)
-        {
+        foreach (var x in comps.Concat<Object>(tree).Append(o))
             x.dead = true;
-            x.go.comps.Remove(x);
-        }
-        foreach (var x in tree)
-            x.dead = true;
-        o.dead = true;
-        g?.transform.par?.kids.Remove(g.transform);
+        if (o is Component k)
+            k.go.comps.Remove(k);
+        else if (o is GameObject g)
+            g.transform.par?.kids.Remove(g.transform);
         objects.RemoveAll(x => x.dead);
     }
 

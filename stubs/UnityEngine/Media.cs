@@ -63,7 +63,6 @@ public class AnimationClip : Object
 public struct AnimatorClipInfo
 {
     public AnimationClip clip { get; internal set; }
-    public float weight => 1f;
 }
 
 // The host sets clips, as a controller asset would hold them; Play makes the clip of that name current.

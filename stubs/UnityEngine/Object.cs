@@ -29,7 +29,6 @@ public class Object
     {
         var o = (Object)MemberwiseClone();
         o.id = ++ids;
-        o.dead = o.doomed = false;
         return o;
     }
 
@@ -45,7 +44,7 @@ public class Object
 
 public sealed class GameObject : Object
 {
-    internal readonly List<Component> comps = new List<Component>();
+    internal readonly List<Component> comps = new();
     internal bool act = true, asset, keep;
     public string tag = "Untagged";
     public int layer;
@@ -104,7 +103,8 @@ public sealed class GameObject : Object
                 if (q != null && !q.IsAbstract && GetComponent(q) is null)
                     AddComponent(q);
         var c = Attach((Component)Activator.CreateInstance(componentType));
-        Engine.WakeNew(c);
+        if (Engine.Live(this))
+            Engine.Wake(c);
         return c;
     }
 

@@ -9,6 +9,7 @@ public class Collider2D : Behaviour
     public Vector2 offset;
     public bool isTrigger;
     internal virtual Vector3 Size(Vector3 scale) => Vector3.zero;
+    internal static Vector3 Scaled(Vector2 size, Vector3 s) => new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), 0f);
 
     // Axis-aligned: the transform's world position plus the scaled offset; rotation is ignored.
     public Bounds bounds
@@ -30,7 +31,7 @@ public class Collider2D : Behaviour
 public class BoxCollider2D : Collider2D
 {
     public Vector2 size = Vector2.one;
-    internal override Vector3 Size(Vector3 s) => new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), 0f);
+    internal override Vector3 Size(Vector3 s) => Scaled(size, s);
 }
 
 public class CircleCollider2D : Collider2D
@@ -43,17 +44,11 @@ public struct RaycastHit2D
 {
     public Collider2D collider;
     public Vector2 point;
-    public float distance;
     public Transform transform => collider ? collider.transform : null;
-    public static implicit operator bool(RaycastHit2D hit) => hit.collider;
 }
 
 public struct LayerMask
 {
-    public int value;
-    public static implicit operator int(LayerMask mask) => mask.value;
-    public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
-
     public static int GetMask(params string[] layerNames) =>
         layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
 
@@ -112,7 +107,6 @@ public class Renderer : Component
 {
     public bool enabled = true;
     public int sortingOrder;
-    public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 }
 
 public class SpriteRenderer : Renderer
@@ -121,12 +115,5 @@ public class SpriteRenderer : Renderer
     public Color color = Color.white;
     public Vector2 size = Vector2.one; // host side: the sprite's extent in local units
 
-    public override Bounds bounds
-    {
-        get
-        {
-            var s = transform.lossyScale;
-            return new Bounds(transform.position, new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), 0f));
-        }
-    }
+    public Bounds bounds => new Bounds(transform.position, Collider2D.Scaled(size, transform.lossyScale));
 }

@@ -88,7 +88,7 @@ public static class Application
 // Kept in memory; Save writes Engine.PrefsPath (lines of "i|f|s key value", both escaped) when set.
 public static class PlayerPrefs
 {
-    internal static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
+    internal static readonly Dictionary<string, object> prefs = new();
     static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
     public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
@@ -131,7 +131,7 @@ public class TextAsset : Object
 // Files under <app>/Resources, found by their path without extension; only text assets load.
 public static class Resources
 {
-    internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+    internal static readonly Dictionary<string, Object> cache = new();
 
     public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
     public static Object Load(string path) => Load(path, typeof(Object));

@@ -8,7 +8,7 @@ namespace UnityEngine;
 public class Transform : Component, IEnumerable
 {
     internal Transform par;
-    internal readonly List<Transform> kids = new List<Transform>();
+    internal readonly List<Transform> kids = new();
     public Vector3 localPosition, localEulerAngles, localScale = Vector3.one;
 
     public Transform parent { get => par; set => SetParent(value); }
@@ -19,27 +19,13 @@ public class Transform : Component, IEnumerable
     internal float rot => localEulerAngles.z + (par is null ? 0f : par.rot);
     public Vector3 lossyScale => par is null ? localScale : Mul(par.lossyScale, localScale);
 
-    public Vector3 eulerAngles
-    {
-        get => new Vector3(localEulerAngles.x, localEulerAngles.y, rot);
-        set => localEulerAngles = new Vector3(value.x, value.y, value.z - (par is null ? 0f : par.rot));
-    }
-
     public Vector3 position
     {
         get => par is null ? localPosition : par.TransformPoint(localPosition);
         set => localPosition = par is null ? value : par.InverseTransformPoint(value);
     }
 
-    // A direct child by name; "a/b" walks down.
-    public Transform Find(string n)
-    {
-        var t = this;
-        foreach (var s in n.Split('/'))
-            if ((t = t.kids.Find(k => k.name == s)) is null)
-                return null;
-        return t;
-    }
+    public Transform Find(string n) => kids.Find(k => k.name == n);
 
     public bool IsChildOf(Transform parent)
     {

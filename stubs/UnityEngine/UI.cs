@@ -25,14 +25,12 @@ namespace UnityEngine.UI
 
     public class Button : Behaviour
     {
-        public bool interactable = true;
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
         public class ButtonClickedEvent
         {
-            readonly List<Action> calls = new List<Action>();
+            readonly List<Action> calls = new();
             public void AddListener(Action call) => calls.Add(call);
-            public void RemoveListener(Action call) => calls.Remove(call);
             public void RemoveAllListeners() => calls.Clear();
 
             public void Invoke()
@@ -81,7 +79,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Engine.LoadLater(sceneBuildIndex);
-        public static void LoadScene(int sceneBuildIndex) => Engine.LoadLater(sceneBuildIndex);
         public static Scene GetActiveScene() => new Scene { buildIndex = Engine.scene };
     }
 }
