@@ -141,6 +141,7 @@ namespace Game.Tests
             Tap(remote.Position.x, remote.Position.y);
             Assert.Equal(1, Find<Core.Enitites.IOTV>("TV").currentState);
             Assert.True(Logged("[sound] remote"));
+            Assert.Equal("Table", remote.transform.parent.name);
         }
 
         [Fact]
@@ -271,6 +272,7 @@ namespace Game.Tests
             var palette = Find<IEPalette>("Palette");
             var drawer = palette.transform.GetChild(0).gameObject;
             Assert.False(drawer.activeSelf);
+            Drag(0, 4, -10, 4);
             Host.Click("Palette", "TogglePalette", "true");
             Assert.True(palette.isShowing && drawer.activeSelf);
             Assert.Equal(-2, Host.Area.Camera.transform.localPosition.y, 3);
@@ -278,6 +280,7 @@ namespace Game.Tests
             Assert.False(palette.isShowing || drawer.activeSelf);
             Assert.Same(Host.Area, palette.GetISystem());
             Assert.Equal(Host.Area.Camera.transform, palette.transform.parent);
+            Assert.True(Vector3.zero == palette.transform.localPosition);
         }
 
         [Fact]

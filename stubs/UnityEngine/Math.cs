@@ -102,6 +102,7 @@ public struct Bounds
     public Vector3 min => center - extents;
     public Vector3 max => center + extents;
     public bool Contains(Vector3 p) => Intersects(new Bounds(p, Vector3.zero));
+    public void Expand(float amount) => extents += Vector3.one * (amount * 0.5f);
 
     public bool Intersects(Bounds o) =>
         min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;

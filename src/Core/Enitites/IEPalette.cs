@@ -27,9 +27,14 @@ namespace Core.Enitites
                 child.gameObject.SetActive(show);
         }
 
+        /// <summary>
+        /// Moves to that area's camera, keeping its place in the view.
+        /// </summary>
         public void SwitchISystem(InteractiveSystem iSystem)
         {
+            var place = transform.localPosition;
             iSystem.SetPalette(this);
+            transform.localPosition = place;
             SetISystem(iSystem);
         }
     }

@@ -14,6 +14,7 @@ namespace Core.Enitites
     public class IObject : IEntity, IComparable
     {
         public const int EMPTY = -999;
+        const float TOUCH_MARGIN = 0.01f;
 
         public bool isStatic;
         public IFilter onReleaseFilter = new IFilter();
@@ -169,6 +170,9 @@ namespace Core.Enitites
                 return;
             var under = new List<IEntity>();
             var bounds = MainCollider ? MainCollider.bounds : TouchCollider.bounds;
+            // Touching edges count, with a margin for rounding: a thing resting on a table's top
+            // edge is still on it.
+            bounds.Expand(TOUCH_MARGIN);
             foreach (var entity in iSystem.iEntities.Values)
             {
                 var c = entity.MainCollider;
