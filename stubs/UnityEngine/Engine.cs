@@ -225,6 +225,7 @@ public static class Engine
         if (!c.awoken)
         {
             c.awoken = true;
+            c.Awoken();
             Send(c, "Awake");
         }
         if (c.Enabled && !c.dead && c.go.activeInHierarchy)

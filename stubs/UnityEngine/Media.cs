@@ -31,9 +31,15 @@ public class AudioSource : Behaviour
 {
     public AudioClip clip;
     public float volume = 1f;
-    public bool loop;
+    public bool loop, playOnAwake = true;
     bool playing;
     float start;
+
+    internal override void Awoken()
+    {
+        if (playOnAwake)
+            Play();
+    }
 
     public bool isPlaying => playing && clip && (loop || Time.time < start + clip.length);
 

@@ -142,6 +142,8 @@ public class Component : Object
     internal GameObject go;
     internal bool awoken, on;
     internal virtual bool Enabled => true;
+    // The engine's own components wake here; scripts get the Awake message.
+    internal virtual void Awoken() { }
 
     public GameObject gameObject => go;
     public Transform transform => go.transform;
