@@ -82,8 +82,6 @@ public struct Color
     public static Color magenta => new Color(1f, 0f, 1f);
     public static Color gray => new Color(0.5f, 0.5f, 0.5f);
     public static Color white => new Color(1f, 1f, 1f);
-    public static Color black => new Color(0f, 0f, 0f);
-    public static Color clear => new Color(0f, 0f, 0f, 0f);
 }
 
 public struct Rect
@@ -119,22 +117,13 @@ public static class Mathf
     public static float Max(float a, float b) => Math.Max(a, b);
     public static float Sign(float f) => f >= 0f ? 1f : -1f;
     public static int RoundToInt(float f) => (int)MathF.Round(f);
-    public static int FloorToInt(float f) => (int)MathF.Floor(f);
     public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
     public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
     public static float Clamp01(float value) => Clamp(value, 0f, 1f);
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-    public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
 
     public static float MoveTowards(float current, float target, float maxDelta) =>
         Math.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-
-    public static float SmoothStep(float from, float to, float t)
-    {
-        t = Clamp01(t);
-        t = -2f * t * t * t + 3f * t * t;
-        return to * t + from * (1f - t);
-    }
 }
 
 public static class Random

@@ -52,7 +52,6 @@ public class AudioSource : Behaviour
         start = Time.time;
     }
 
-    public void Stop() => playing = false;
 
     public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
     {

@@ -33,7 +33,6 @@ public class Object
     }
 
     public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
-    public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false) => Engine.Kill(obj);
     public static void DontDestroyOnLoad(Object target) => Engine.GO(target).transform.root.go.keep = true;
     public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null);
     public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent);
@@ -181,7 +180,6 @@ public class MonoBehaviour : Behaviour
     internal bool started;
 
     public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartRoutine(this, routine);
-    public void StopCoroutine(Coroutine routine) => Engine.routines.ForEach(c => c.done |= c == routine);
     public void StopAllCoroutines() => Engine.routines.ForEach(c => c.done |= c.owner == this);
     public static void print(object message) => Debug.Log(message);
 }
@@ -206,5 +204,4 @@ public sealed class Coroutine : YieldInstruction
 public class AsyncOperation : YieldInstruction
 {
     public bool isDone { get; internal set; }
-    public float progress => isDone ? 1f : 0f;
 }

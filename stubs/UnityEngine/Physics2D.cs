@@ -7,7 +7,6 @@ namespace UnityEngine;
 public class Collider2D : Behaviour
 {
     public Vector2 offset;
-    public bool isTrigger;
     internal virtual Vector3 Size(Vector3 scale) => Vector3.zero;
     internal static Vector3 Scaled(Vector2 size, Vector3 s) => new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), 0f);
 
@@ -85,10 +84,7 @@ public static class Physics2D
 public class Camera : Behaviour
 {
     public float orthographicSize = 5f;
-    public bool orthographic = true;
     float K => 2f * orthographicSize / Screen.height;
-
-    public static Camera main => Engine.Find<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.CompareTag("MainCamera"));
 
     public Vector3 ScreenToWorldPoint(Vector3 position)
     {
@@ -106,7 +102,6 @@ public class Camera : Behaviour
 public class Renderer : Component
 {
     public bool enabled = true;
-    public int sortingOrder;
 }
 
 public class SpriteRenderer : Renderer

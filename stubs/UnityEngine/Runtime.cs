@@ -24,7 +24,6 @@ public static class Debug
     public static bool isDebugBuild => false;
     static string S(object o) => o == null ? "Null" : string.Format(CultureInfo.InvariantCulture, "{0}", o);
     public static void Log(object message) => Engine.Print(S(message));
-    public static void LogWarning(object message) => Engine.Print("[warning] " + S(message));
     public static void LogError(object message) => Engine.Print("[error] " + S(message));
     public static void LogException(Exception exception) => Engine.Print("[exception] " + exception);
 }
@@ -85,26 +84,22 @@ public static class Application
     }
 }
 
-// Kept in memory; Save writes Engine.PrefsPath (lines of "i|f|s key value", both escaped) when set.
+// Kept in memory; Save writes Engine.PrefsPath (lines of "i|s key value", both escaped) when set.
 public static class PlayerPrefs
 {
     internal static readonly Dictionary<string, object> prefs = new();
     static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
     public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-    public static float GetFloat(string key, float defaultValue = 0f) => prefs.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
     public static string GetString(string key, string defaultValue = "") => prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
     public static void SetInt(string key, int value) => prefs[key] = value;
-    public static void SetFloat(string key, float value) => prefs[key] = value;
     public static void SetString(string key, string value) => prefs[key] = value ?? "";
-    public static bool HasKey(string key) => prefs.ContainsKey(key);
-    public static void DeleteKey(string key) => prefs.Remove(key);
     public static void DeleteAll() => prefs.Clear();
 
     public static void Save()
     {
         if (Engine.PrefsPath != null)
-            File.WriteAllLines(Engine.PrefsPath, prefs.Select(p => (p.Value is int ? "i " : p.Value is float ? "f " : "s ")
+            File.WriteAllLines(Engine.PrefsPath, prefs.Select(p => (p.Value is int ? "i " : "s ")
                 + Uri.EscapeDataString(p.Key) + " " + Uri.EscapeDataString(Convert.ToString(p.Value, Inv))));
     }
 
@@ -117,7 +112,7 @@ public static class PlayerPrefs
             if (p.Length != 3)
                 continue;
             var v = Uri.UnescapeDataString(p[2]);
-            prefs[Uri.UnescapeDataString(p[1])] = p[0] == "i" ? int.Parse(v, Inv) : p[0] == "f" ? float.Parse(v, Inv) : v;
+            prefs[Uri.UnescapeDataString(p[1])] = p[0] == "i" ? int.Parse(v, Inv) : v;
         }
     }
 }

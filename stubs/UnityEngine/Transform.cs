@@ -13,7 +13,6 @@ public class Transform : Component, IEnumerable
 
     public Transform parent { get => par; set => SetParent(value); }
     public Transform root => par is null ? this : par.root;
-    public int childCount => kids.Count;
     public Transform GetChild(int index) => kids[index];
     public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
     internal float rot => localEulerAngles.z + (par is null ? 0f : par.rot);

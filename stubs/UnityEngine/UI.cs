@@ -13,7 +13,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text = "";
-        public Font font;
     }
 
     public class Image : Graphic
@@ -31,7 +30,6 @@ namespace UnityEngine.UI
         {
             readonly List<Action> calls = new();
             public void AddListener(Action call) => calls.Add(call);
-            public void RemoveAllListeners() => calls.Clear();
 
             public void Invoke()
             {
@@ -70,15 +68,9 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public int buildIndex { get; internal set; }
-    }
-
     // A load happens at the start of the next Engine.Step: what is not DontDestroyOnLoad goes, the registered builder runs.
     public static class SceneManager
     {
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Engine.LoadLater(sceneBuildIndex);
-        public static Scene GetActiveScene() => new Scene { buildIndex = Engine.scene };
     }
 }
