@@ -25,7 +25,7 @@ namespace Core.Enitites
                 raw.SetActive(false);
             if (cooked)
                 cooked.SetActive(true);
-            var holder = transform.parent ? transform.parent.GetComponent<IEntity>() : null;
+            var holder = ParentEntity;
             if (holder)
                 SetParent(holder);
         }

@@ -24,8 +24,15 @@ namespace Core.Enitites
         public string pickSound;
         public List<IObject> children = new List<IObject>();
 
-        IEntity parentEntity;
         Collider2D touchCollider;
+
+        /// <summary>
+        /// The entity this object is attached to: the one on its transform's parent.
+        /// </summary>
+        protected IEntity ParentEntity
+        {
+            get { return transform.parent ? transform.parent.GetComponent<IEntity>() : null; }
+        }
 
         public Collider2D TouchCollider
         {
@@ -90,13 +97,13 @@ namespace Core.Enitites
         /// </summary>
         public void SetParent(IEntity parent)
         {
-            if (parentEntity)
+            var old = ParentEntity;
+            if (old)
             {
-                if (parentEntity is IObject)
-                    (parentEntity as IObject).children.Remove(this);
-                parentEntity.OnChildRemoved(this);
+                if (old is IObject)
+                    (old as IObject).children.Remove(this);
+                old.OnChildRemoved(this);
             }
-            parentEntity = parent;
             transform.SetParent(parent ? parent.transform : iSystem ? iSystem.transform : null);
             if (!parent)
                 return;
