@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Core.Enitites;
 using Core.Systems;
 using TMPro;
@@ -57,7 +56,7 @@ namespace Example
                     Engine.Run(number(1));
                     break;
                 case "click":
-                    Click(words[1], words[2], words.Length > 3 ? words[3] : null);
+                    Click(words[1]);
                     break;
                 case "look":
                     Look();
@@ -122,38 +121,18 @@ namespace Example
         }
 
         /// <summary>
-        /// Calls a public method of a component on the named active object, as a UI button would.
-        /// The argument is a number, a word, or the name of an object whose component of the
-        /// parameter's type is passed.
+        /// Presses the UI button on the named active object, as a touch on it would: an enabled
+        /// button calls the listeners wired to it, a disabled one does nothing.
         /// </summary>
-        public static void Click(string name, string method, string arg = null)
+        public static void Click(string name)
         {
             var target = GameObject.Find(name);
-            if (!target)
-                throw new ArgumentException("no active object " + name);
-            foreach (var component in target.GetComponents<Component>())
-            {
-                var info = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                    .FirstOrDefault(m => m.Name == method && m.GetParameters().Length == (arg == null ? 0 : 1));
-                if (info == null)
-                    continue;
-                var args = arg == null ? new object[0] : new[] { Argument(info.GetParameters()[0].ParameterType, arg) };
-                var result = info.Invoke(component, args);
-                if (info.ReturnType != typeof(void))
-                    Console.WriteLine(method + " returned " + result);
-                Engine.Step();
-                return;
-            }
-            throw new ArgumentException(name + " has no method " + method);
-        }
-
-        static object Argument(Type type, string arg)
-        {
-            if (typeof(Component).IsAssignableFrom(type))
-                return GameObject.Find(arg).GetComponent(type);
-            if (type == typeof(GameObject))
-                return GameObject.Find(arg);
-            return Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+            var button = target ? target.GetComponent<Button>() : null;
+            if (!button)
+                throw new ArgumentException("no active button " + name);
+            if (button.enabled)
+                button.onClick.Invoke();
+            Engine.Step();
         }
 
         public static void Look()
@@ -168,6 +147,8 @@ namespace Example
                     + Format(entity.Position) + " in " + (parent ? parent.name : "-")
                     + (state != null ? ", state " + state.GetValue(entity) : ""));
             }
+            foreach (var button in UnityEngine.Object.FindObjectsOfType<Button>())
+                Console.WriteLine("  button " + button.name + (button.enabled ? "" : " (disabled)"));
             foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
                 Console.WriteLine("  text " + text.name + ": " + text.text);
             foreach (var text in UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>())

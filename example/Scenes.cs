@@ -34,8 +34,11 @@ namespace Example
             manager.audioSource.clip = Clip("menu music", 60);
             manager.audioSource.loop = true;
             manager.backButton = Go("BackButton", manager.transform);
-            manager.backButton.AddComponent<Button>();
+            manager.backButton.AddComponent<Button>().onClick.AddListener(manager.Back);
             Label("BackText", manager.backButton.transform, "Back");
+            var rate = Go("RateButton", manager.transform);
+            rate.AddComponent<Button>().onClick.AddListener(manager.RateUs);
+            Label("RateText", rate.transform, "Rate Us");
             manager.loadingImage = Go("LoadingImage", manager.transform);
             manager.loadingImage.AddComponent<Image>();
             Label("LoadingText", manager.loadingImage.transform, "Loading...");
@@ -57,7 +60,8 @@ namespace Example
             var airport = Area("Airport", manager.transform, 30);
             var kitchen = Area("Kitchen", manager.transform, 25);
             manager.iSystems = new[] { airport, kitchen };
-            Palette(manager.transform);
+            var palette = Palette(manager.transform);
+            Go("PaletteButton", manager.transform).AddComponent<Button>().onClick.AddListener(() => palette.TogglePalette(!palette.isShowing));
 
             var car = Obj<IOCar>("Car", airport, -6, -4.2f, 3, 1.2f);
             foreach (var x in new[] { -1f, 1f })
@@ -145,14 +149,15 @@ namespace Example
             var canvas = Go("LockCanvas", purchase.transform);
             canvas.AddComponent<Canvas>();
             purchase.lockPanel = Go("LockPanel", canvas.transform);
-            Go("LockButton", purchase.lockPanel.transform).AddComponent<Button>();
+            Go("LockButton", purchase.lockPanel.transform).AddComponent<Button>().onClick.AddListener(purchase.LockButton);
             var reward = Go("RewardButton", purchase.lockPanel.transform);
-            reward.AddComponent<Button>();
+            reward.AddComponent<Button>().onClick.AddListener(purchase.RewardAd);
             purchase.Reward_desc = Label("RewardDesc", purchase.lockPanel.transform, "");
             purchase.Reward_btn = Label("RewardBtnText", reward.transform, "");
             purchase.AdNotReadyPanel = Go("AdNotReadyPanel", canvas.transform);
             purchase.AdNotReady = Label("AdNotReadyText", purchase.AdNotReadyPanel.transform, "");
             purchase.AdNotReady_ok = Label("AdNotReadyOk", purchase.AdNotReadyPanel.transform, "");
+            purchase.AdNotReady_ok.gameObject.AddComponent<Button>().onClick.AddListener(purchase.AdNotFound);
             purchase.AdNotReadyPanel.SetActive(false);
         }
 
@@ -173,10 +178,11 @@ namespace Example
             return area;
         }
 
-        static void Palette(Transform parent)
+        static IEPalette Palette(Transform parent)
         {
             var palette = Go("Palette", parent).AddComponent<IEPalette>();
             Go("PaletteDrawer", palette.transform);
+            return palette;
         }
 
         static void Towel(PretendPlay.Airport2.IOTowel towel)
@@ -223,6 +229,7 @@ namespace Example
             var door = Obj<IOSceneSwitch>(name, area, x, -2, 1, 1);
             door.targetScene = target;
             door.spawnPoint = spawnPoint;
+            door.gameObject.AddComponent<Button>().onClick.AddListener(door.Switch);
         }
 
         static GameObject[] States(IOSimpleTap tap, params string[] names)

@@ -43,7 +43,7 @@ namespace Game.Tests
         protected static void EnterKitchen()
         {
             Enter(1);
-            Host.Click("DoorToKitchen", "Switch");
+            Host.Click("DoorToKitchen");
         }
 
         protected static T Find<T>(string name)

@@ -36,7 +36,7 @@ namespace Game.Tests
             Assert.Equal("Airport", Host.Area.name);
             Assert.False(manager.loadingImage.activeSelf);
             Assert.True(manager.backButton.activeSelf);
-            Host.Click("GameManager", "Back");
+            Host.Click("BackButton");
             Engine.Run(1);
             Assert.Equal("Menu", Host.Area.name);
             Assert.Same(manager, GameManager.Instance);
@@ -62,16 +62,19 @@ namespace Game.Tests
             Enter(2);
             Assert.True(Locked);
             Assert.Equal("Unlock for 20 mins", Find<Text>("RewardBtnText").text);
-            Host.Click("PurchaseManager", "LockButton");
+            Assert.Throws<ArgumentException>(() => Host.Execute("click GameManager ProcessReward".Split(' ')));
+            Assert.Throws<ArgumentException>(() => Host.Execute("click Shirt SetParent WashingMachine".Split(' ')));
+            Assert.True(Locked);
+            Host.Click("LockButton");
             var popup = Find<IAP>("InAppPurchase(Clone)");
             Assert.Equal("$1.99", popup.purchase.text);
             Assert.Equal("Unlock all the rooms of Monster House", popup.title.text);
             Assert.Contains(popup.background.GetComponent<Image>().color, popup.colors);
-            Host.Click("InAppPurchase(Clone)", "Purchase");
+            Host.Click("Purchase");
             Assert.True(Logged("[store] purchase unlock_all: failed"));
-            Host.Click("InAppPurchase(Clone)", "Restore");
+            Host.Click("Restore");
             Assert.True(Locked);
-            Host.Click("InAppPurchase(Clone)", "CloseButtonPressed");
+            Host.Click("Close");
             Assert.False(GameObject.Find("InAppPurchase(Clone)"));
             Assert.True(Locked);
         }
@@ -81,9 +84,9 @@ namespace Game.Tests
         {
             Engine.Reachability = NetworkReachability.NotReachable;
             Enter(2);
-            Host.Click("PurchaseManager", "LockButton");
+            Host.Click("LockButton");
             Assert.True(Logged("[dialog] Some error occurred / No internet connection found [OK]"));
-            Host.Click("Dialog", "Press", "0");
+            Host.Click("Button0");
             Assert.False(GameObject.Find("Dialog"));
 
             Engine.Reset();
@@ -98,7 +101,7 @@ namespace Game.Tests
         public void CompletedPurchaseUnlocksAndIsRemembered()
         {
             Enter(2);
-            Host.Click("PurchaseManager", "LockButton");
+            Host.Click("LockButton");
             InAppPurchasing.CompletePurchaseForTest(Unlock);
             Engine.Step();
             Assert.False(Locked);
@@ -115,14 +118,14 @@ namespace Game.Tests
         {
             Engine.Reachability = NetworkReachability.NotReachable;
             Enter(2);
-            Host.Click("PurchaseManager", "RewardAd");
+            Host.Click("RewardButton");
             Assert.Equal("No internet connection found", Find<Text>("AdNotReadyText").text);
             Assert.False(GameObject.Find("LockPanel"));
-            Host.Click("PurchaseManager", "AdNotFound");
+            Host.Click("AdNotReadyOk");
             Assert.False(GameObject.Find("AdNotReadyPanel"));
             Assert.True(GameObject.Find("LockPanel"));
             Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            Host.Click("PurchaseManager", "RewardAd");
+            Host.Click("RewardButton");
             Assert.Equal("Please try again after some time", Find<Text>("AdNotReadyText").text);
             Assert.True(Locked);
         }
@@ -132,7 +135,7 @@ namespace Game.Tests
         {
             Enter(2);
             Advertising.SetRewardedAdReadyForTest(true);
-            Host.Click("PurchaseManager", "RewardAd");
+            Host.Click("RewardButton");
             Advertising.FinishRewardedAdForTest(true);
             Engine.Run(0.1f);
             Assert.False(Locked);
@@ -178,27 +181,27 @@ namespace Game.Tests
         [Fact]
         public void RateUsOpensTheStoreOnlyForFourOrFiveStars()
         {
-            Host.Click("GameManager", "RateUs");
+            Host.Click("RateButton");
             Assert.Equal("Do you like this game?", Find<TextMeshProUGUI>("Title").text);
-            Host.Click("RateUs(Clone)", "Star", "3");
+            Host.Click("Submit");
+            Assert.True(GameObject.Find("RateUs(Clone)"));
+            Host.Click("Star3");
             Assert.Equal("RatedStar", Find<Image>("Star3").sprite.name);
             Assert.Equal("HollowStar", Find<Image>("Star4").sprite.name);
-            Host.Click("RateUs(Clone)", "Submit");
+            Host.Click("Submit");
             Assert.True(Logged("[url] https://play.google.com/store/apps/details?id=com.example.kidsgame"));
             Assert.Contains("Rate Us answered: rated", log);
             Assert.False(GameObject.Find("RateUs(Clone)"));
-            bool? answer = null;
-            foreach (var close in new Action<RateUs>[] { r => { r.Star(2); r.Submit(); }, r => r.Feedback() })
+            foreach (var answer in new[] { "Submit", "Feedback" })
             {
-                PluginManager.Instance.ui.ShowRateUs(rated => answer = rated);
-                close(Find<RateUs>("RateUs(Clone)"));
-                Engine.Step();
-                Assert.False(answer);
+                Host.Click("RateButton");
+                Host.Click("Star2");
+                Host.Click(answer);
                 Assert.False(GameObject.Find("RateUs(Clone)"));
-                answer = null;
             }
-            Host.Click("GameManager", "RateUs");
-            Host.Click("RateUs(Clone)", "Background");
+            Assert.Equal(2, log.FindAll(line => line == "Rate Us answered: not rated").Count);
+            Host.Click("RateButton");
+            Host.Click("Background");
             Assert.False(GameObject.Find("RateUs(Clone)"));
             Assert.Single(log.FindAll(line => line.StartsWith("[url]")));
         }

@@ -25,7 +25,7 @@ namespace Game.Tests
             var suitcase = Find<IObject>("Suitcase");
             Assert.Equal(area.mainGround.transform, suitcase.transform.parent);
             Assert.Equal(area.mainGround.GetZOrder(suitcase.Bottom), suitcase.Position.z, 3);
-            Host.Click("DoorToKitchen", "Switch");
+            Host.Click("DoorToKitchen");
             var table = Find<IEntity>("Table");
             Assert.Equal(Host.Area.mainGround.GetZOrder(table.Bottom), table.Position.z, 3);
             Assert.Equal("Plate", Find<IObject>("Sausage").transform.parent.name);
@@ -249,8 +249,8 @@ namespace Game.Tests
             Enter(1);
             var airport = Host.Area;
             var suitcase = Find<IObject>("Suitcase");
-            Host.Execute("click DoorToKitchen SendParcel Suitcase".Split(' '));
-            Host.Execute("click DoorToKitchen Switch".Split(' '));
+            Find<IOSceneSwitch>("DoorToKitchen").SendParcel(suitcase);
+            Host.Execute("click DoorToKitchen".Split(' '));
             var kitchen = Host.Area;
             Assert.Equal("Kitchen", kitchen.name);
             Assert.False(airport.gameObject.activeSelf);
@@ -273,10 +273,10 @@ namespace Game.Tests
             var drawer = palette.transform.GetChild(0).gameObject;
             Assert.False(drawer.activeSelf);
             Drag(0, 4, -10, 4);
-            Host.Click("Palette", "TogglePalette", "true");
+            Host.Click("PaletteButton");
             Assert.True(palette.isShowing && drawer.activeSelf);
             Assert.Equal(-2, Host.Area.Camera.transform.localPosition.y, 3);
-            Host.Click("DoorToKitchen", "Switch");
+            Host.Click("DoorToKitchen");
             Assert.False(palette.isShowing || drawer.activeSelf);
             Assert.Same(Host.Area, palette.GetISystem());
             Assert.Equal(Host.Area.Camera.transform, palette.transform.parent);

@@ -32,9 +32,11 @@ namespace BrivaRex
             view.title = Child<Text>(root, "Title");
             view.description = Child<Text>(root, "Description");
             view.purchase = Child<Text>(root, "Purchase");
-            view.purchase.gameObject.AddComponent<Button>();
-            view.restore = Child<Button>(root, "Restore").gameObject;
-            Child<Button>(root, "Close");
+            view.purchase.gameObject.AddComponent<Button>().onClick.AddListener(view.Purchase);
+            var restore = Child<Button>(root, "Restore");
+            restore.onClick.AddListener(view.Restore);
+            view.restore = restore.gameObject;
+            Child<Button>(root, "Close").onClick.AddListener(view.CloseButtonPressed);
             view.loading = Child(root, "Loading");
             view.loading.SetActive(false);
             view.colors = new[]
@@ -51,12 +53,15 @@ namespace BrivaRex
         {
             var view = View<RateUs>(parent, "RateUs");
             var root = view.transform;
+            Child<Button>(root, "Background").onClick.AddListener(view.Background);
             var hollow = Placeholder("HollowStar");
             var stars = new Image[5];
             for (int i = 0; i < stars.Length; i++)
             {
+                int index = i;
                 stars[i] = Child<Image>(root, "Star" + i);
                 stars[i].sprite = hollow;
+                stars[i].gameObject.AddComponent<Button>().onClick.AddListener(() => view.Star(index));
             }
 
             Set(view, "stars", stars);
@@ -64,15 +69,16 @@ namespace BrivaRex
             Set(view, "ratedStar", Placeholder("RatedStar"));
             Set(view, "title", Child<TextMeshProUGUI>(root, "Title"));
             Set(view, "tapText", Child<TextMeshProUGUI>(root, "TapText"));
-            Set(view, "feedback", RateButton(root, "Feedback"));
-            Set(view, "submit", RateButton(root, "Submit"));
+            Set(view, "feedback", RateButton(root, "Feedback", view.Feedback));
+            Set(view, "submit", RateButton(root, "Submit", view.Submit));
             return view;
         }
 
         // Greyed out until a star is given: RateUs.Star enables them and colours the text.
-        private static Button RateButton(Transform parent, string name)
+        private static Button RateButton(Transform parent, string name, System.Action handler)
         {
             var button = Child<Button>(parent, name);
+            button.onClick.AddListener(handler);
             button.enabled = false;
             Child<TextMeshProUGUI>(button.transform, "Text").color = Color.gray;
             return button;

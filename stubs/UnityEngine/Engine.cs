@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine;
 
@@ -425,9 +426,19 @@ public static class Engine
                 foreach (var e in l)
                     nl.Add(Value(e, null, map, depth));
                 return nl;
+            // A listener calls the copy of its target, or of what its closure holds.
+            case Delegate d:
+                return Delegate.CreateDelegate(t, Value(d.Target, null, map, depth), d.Method);
         }
-        // A [Serializable] class of the game's own: a member-wise copy, one level deep; anything else keeps the copy's own value.
-        if (depth > 0 || !t.IsDefined(typeof(SerializableAttribute), false) || v is Delegate || (t.Namespace ?? "").StartsWith("System"))
+        if (t.IsDefined(typeof(CompilerGeneratedAttribute), false))
+        {
+            var closure = RuntimeHelpers.GetUninitializedObject(t);
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public))
+                f.SetValue(closure, Value(f.GetValue(v), null, map, depth));
+            return closure;
+        }
+        // A [Serializable] class (the game's own, or a button's listeners): a member-wise copy, one level deep; anything else keeps the copy's own value.
+        if (depth > 0 || !t.IsDefined(typeof(SerializableAttribute), false) || (t.Namespace ?? "").StartsWith("System"))
             return own;
         var c = Activator.CreateInstance(t, true);
         CopyFields(v, c, map, 1);

@@ -26,9 +26,11 @@ namespace UnityEngine.UI
     {
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
+        // Saved with the button, as the editor saves its listeners: a copy made by Instantiate calls the copied targets.
+        [Serializable]
         public class ButtonClickedEvent
         {
-            readonly List<Action> calls = new();
+            [SerializeField] List<Action> calls = new();
             public void AddListener(Action call) => calls.Add(call);
 
             public void Invoke()
