@@ -2,7 +2,6 @@
 // only the ...ForTest calls, made by a test, complete a purchase or ready and finish an ad.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using UnityEngine;
@@ -15,16 +14,14 @@ namespace UnityEngine.Purchasing
         public string localizedPriceString { get; init; }
         public string localizedTitle { get; init; }
         public string localizedDescription { get; init; }
-        public string isoCurrencyCode { get; init; }
-        public decimal localizedPrice { get; init; }
     }
 }
 
 namespace EasyMobile
 {
-    public enum IAPProductType { Consumable, NonConsumable, Subscription }
+    public enum IAPProductType { NonConsumable }
 
-    public enum IAPStore { None, GooglePlay, AmazonAppStore, MacAppStore, AppleAppStore }
+    public enum IAPStore { GooglePlay }
 
     public class IAPProduct
     {
@@ -40,7 +37,6 @@ namespace EasyMobile
         public string Price { get; set; }
         public string Title { get; set; }
         public string Description { get; set; }
-        public string CurrencyCode { get; set; }
         public StoreSpecificId[] StoreSpecificIds { get; set; } = new StoreSpecificId[0];
     }
 
@@ -108,8 +104,7 @@ namespace EasyMobile
             Array.Find(EM_Settings.InAppPurchasing.Products, x => x.Name == productName) is IAPProduct p && ready
                 ? new ProductMetadata
                 {
-                    localizedPriceString = p.Price, localizedTitle = p.Title, localizedDescription = p.Description, isoCurrencyCode = p.CurrencyCode,
-                    localizedPrice = decimal.Parse(p.Price.TrimStart('$'), CultureInfo.InvariantCulture)
+                    localizedPriceString = p.Price, localizedTitle = p.Title, localizedDescription = p.Description
                 }
                 : null;
 
@@ -122,10 +117,10 @@ namespace EasyMobile
         }
     }
 
-    public enum AdNetwork { None, AdColony, AdMob, AppLovin, Chartboost, FairBid, IronSource, UnityAds }
+    public enum AdNetwork { IronSource, UnityAds }
 
     // The same names at the same values as AdNetwork.
-    public enum RewardedAdNetwork { None, AdColony, AdMob, AppLovin, Chartboost, FairBid, IronSource, UnityAds }
+    public enum RewardedAdNetwork { IronSource, UnityAds }
 
     public class AdPlacement
     {

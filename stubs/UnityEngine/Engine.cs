@@ -19,7 +19,6 @@ public static class Engine
     static readonly List<(int index, AsyncOperation op)> loads = new();
     static readonly List<Action> later = new();
     static readonly List<Object> doomed = new();
-    static readonly List<(Object o, double at)> timed = new();
     static readonly Dictionary<(Type, string), MethodInfo> messages = new();
     static readonly Dictionary<Type, FieldInfo[]> serialized = new Dictionary<Type, FieldInfo[]>();
     static string prefsPath;
@@ -65,8 +64,7 @@ public static class Engine
     public static void Step(float deltaTime = 1f / 60f)
     {
         Flush();
-        Time.unscaledDeltaTime = deltaTime;
-        now += Time.deltaTime = deltaTime * Time.timeScale;
+        now += Time.deltaTime = deltaTime;
         Time.frameCount++;
         foreach (var (index, op) in Take(loads))
         {
@@ -88,13 +86,10 @@ public static class Engine
         {
             var c = routines[i];
             c.done |= c.owner.dead;
-            if (!c.done && Ready(c))
+            if (!c.done && now + 1e-6 >= c.until)
                 Advance(c);
         }
         routines.RemoveAll(c => c.done);
-        foreach (var t in timed.Where(t => now + 1e-6 >= t.at).ToList())
-            Destroy(t.o, 0);
-        timed.RemoveAll(t => now + 1e-6 >= t.at);
         Flush();
         behaviours.RemoveAll(b => b.dead);
     }
@@ -110,35 +105,28 @@ public static class Engine
     {
         foreach (var o in objects.SelectMany(g => g.comps.Append<Object>(g)))
             o.dead = true;
-        foreach (IList l in new IList[] { objects, behaviours, routines, loads, later, doomed, timed, Errors })
+        foreach (IList l in new IList[] { objects, behaviours, routines, loads, later, doomed, Errors })
             l.Clear();
         PlayerPrefs.prefs.Clear();
         Resources.cache.Clear();
         hold = scene = Time.frameCount = 0;
         now = 0;
-        Time.timeScale = 1;
-        Time.deltaTime = Time.unscaledDeltaTime = 1f / 60f;
+        Time.deltaTime = 1f / 60f;
         prefsPath = null;
         Reachability = null;
         Random.InitState(0);
         Resetting?.Invoke();
     }
 
-    // Sets a field or property by name, of any visibility, as the inspector would.
+    // Sets a field by name, of any visibility, as the inspector would.
     public static void SetField(object target, string name, object value)
     {
         for (var t = target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(name, All) ?? t.GetField("<" + name + ">k__BackingField", All);
-            var p = t.GetProperty(name, All);
-            if (f != null)
+            if (t.GetField(name, All) is FieldInfo f)
+            {
                 f.SetValue(target, value);
-            else if (p?.SetMethod != null)
-                p.SetValue(target, value);
-            else
-                continue;
-            return;
-        }
+                return;
+            }
         throw new MissingMemberException(target.GetType().Name, name);
     }
 
@@ -264,15 +252,12 @@ public static class Engine
         }
     }
 
-    internal static void Destroy(Object o, float t)
+    internal static void Destroy(Object o)
     {
         if (!o)
             return;
-        if (t > 0)
-            timed.Add((o, now + t));
-        else
-            doomed.Add(o);
-        o.doomed |= t <= 0;
+        doomed.Add(o);
+        o.doomed = true;
     }
 
     static void Flush()
@@ -302,11 +287,6 @@ public static class Engine
 
     internal static AsyncOperation LoadLater(int index)
     {
-        if (!scenes.ContainsKey(index))
-        {
-            Debug.LogError("Scene with build index " + index + " couldn't be loaded: it is not registered.");
-            return null;
-        }
         var op = new AsyncOperation();
         loads.Add((index, op));
         return op;
@@ -331,28 +311,16 @@ public static class Engine
         Try(() => more = co.e.MoveNext());
         if (co.done |= !more)
             return;
-        co.wait = co.e.Current is IEnumerator inner ? StartRoutine(co.owner, inner) : co.e.Current;
-        if (co.wait is WaitForSeconds s)
-            co.until = now + s.seconds;
+        co.until = co.e.Current is WaitForSeconds s ? now + s.seconds : now;
     }
 
-    static bool Ready(Coroutine co) => co.wait switch
-    {
-        WaitForSeconds => now + 1e-6 >= co.until,
-        AsyncOperation a => a.isDone,
-        Coroutine c => c.done,
-        _ => true
-    };
-
     // A deep copy of a GameObject hierarchy whose references into the copied hierarchy point at the copy.
-    internal static Object Clone(Object o, Transform parent)
+    internal static Object Clone(Object o)
     {
         if (!o)
             throw new ArgumentException("The Object you want to instantiate is null.");
         var src = GO(o);
         var map = new Dictionary<Object, Object>();
-        if (src is null)
-            return map[o] = o.Dup();
         hold++;
         try
         {
@@ -363,7 +331,6 @@ public static class Engine
             t.localPosition = st.position;
             t.localEulerAngles.z = st.rot;
             t.localScale = st.lossyScale;
-            t.SetParent(parent, false);
         }
         finally { hold--; }
         map[o].name += "(Clone)";
@@ -389,7 +356,7 @@ public static class Engine
         return g;
     }
 
-    // The fields Unity would serialize: public or [SerializeField] (also on an auto-property), not [NonSerialized], not readonly.
+    // The fields Unity would serialize: public or [SerializeField], not [NonSerialized], not readonly.
     static FieldInfo[] Fields(Type type)
     {
         if (serialized.TryGetValue(type, out var l))
@@ -397,8 +364,7 @@ public static class Engine
         var all = new List<FieldInfo>();
         for (var t = type; t != null && t != typeof(Object); t = t.BaseType)
             all.AddRange(t.GetFields(All));
-        return serialized[type] = all.Where(f => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField))
-            || f.Name.StartsWith("<") && f.DeclaringType.GetProperty(f.Name[1..f.Name.IndexOf('>')], All)?.IsDefined(typeof(SerializeField)) == true)).ToArray();
+        return serialized[type] = all.Where(f => !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField)))).ToArray();
     }
 
     static void CopyFields(object s, object d, Dictionary<Object, Object> map, int depth)

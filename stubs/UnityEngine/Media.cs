@@ -32,8 +32,6 @@ public class AudioSource : Behaviour
     public AudioClip clip;
     public float volume = 1f;
     public bool loop, playOnAwake = true;
-    bool playing;
-    float start;
 
     internal override void Awoken()
     {
@@ -41,15 +39,11 @@ public class AudioSource : Behaviour
             Play();
     }
 
-    public bool isPlaying => playing && clip && (loop || Time.time < start + clip.length);
-
     public void Play()
     {
         if (!clip)
             return;
         Engine.Print("[sound] " + name + " plays " + clip.name + (loop ? " (loop)" : ""));
-        playing = true;
-        start = Time.time;
     }
 
 
@@ -76,7 +70,7 @@ public class Animator : Behaviour
     public AnimationClip[] clips = new AnimationClip[0];
     AnimationClip current;
 
-    public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+    public void Play(string stateName)
     {
         Engine.Print("[anim] " + name + " plays " + stateName);
         current = Array.Find(clips, c => c && c.name == stateName) ?? current;

@@ -25,19 +25,9 @@ public class Object
     public static bool operator ==(Object x, Object y) => Alive(x) || Alive(y) ? ReferenceEquals(x, y) : true;
     public static bool operator !=(Object x, Object y) => !(x == y);
 
-    internal Object Dup()
-    {
-        var o = (Object)MemberwiseClone();
-        o.id = ++ids;
-        return o;
-    }
-
-    public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
+    public static void Destroy(Object obj) => Engine.Destroy(obj);
     public static void DontDestroyOnLoad(Object target) => Engine.GO(target).transform.root.go.keep = true;
-    public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null);
-    public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent);
-    public static Object Instantiate(Object original) => Engine.Clone(original, null);
-    public static Object Instantiate(Object original, Transform parent) => Engine.Clone(original, parent);
+    public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original);
     public static T[] FindObjectsOfType<T>() where T : Object => Engine.Find<T>().ToArray();
 }
 
@@ -48,22 +38,17 @@ public sealed class GameObject : Object
     public string tag = "Untagged";
     public int layer;
 
-    public GameObject() : this("New Game Object") { }
-
-    public GameObject(string name, params Type[] components)
+    public GameObject(string name)
     {
         this.name = name;
         transform = (Transform)Attach(new Transform());
         Engine.objects.Add(this);
-        foreach (var t in components)
-            AddComponent(t);
     }
 
     public Transform transform { get; }
     public GameObject gameObject => this;
     public bool activeSelf => act;
     public bool activeInHierarchy => act && (transform.par is null || transform.par.go.activeInHierarchy);
-    public bool CompareTag(string tag) => this.tag == tag;
 
     public void SetActive(bool value)
     {
@@ -98,9 +83,8 @@ public sealed class GameObject : Object
     public Component AddComponent(Type componentType)
     {
         foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-            foreach (var q in r.types)
-                if (q != null && !q.IsAbstract && GetComponent(q) is null)
-                    AddComponent(q);
+            if (!r.type.IsAbstract && GetComponent(r.type) is null)
+                AddComponent(r.type);
         var c = Attach((Component)Activator.CreateInstance(componentType));
         if (Engine.Live(this))
             Engine.Wake(c);
@@ -109,7 +93,6 @@ public sealed class GameObject : Object
 
     public T GetComponent<T>() => comps.OfType<T>().FirstOrDefault();
     public Component GetComponent(Type type) => comps.FirstOrDefault(type.IsInstanceOfType);
-    public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
     public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Tree(includeInactive).SelectMany(g => g.comps.OfType<T>()).ToArray();
 
@@ -150,8 +133,6 @@ public class Component : Object
     public string tag { get => go.tag; set => go.tag = value; }
     public bool CompareTag(string tag) => go.tag == tag;
     public T GetComponent<T>() => go.GetComponent<T>();
-    public Component GetComponent(Type type) => go.GetComponent(type);
-    public T[] GetComponents<T>() => go.GetComponents<T>();
     public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
     public T GetComponentInParent<T>(bool includeInactive = false) => go.GetComponentInParent<T>(includeInactive);
@@ -161,7 +142,6 @@ public class Behaviour : Component
 {
     [SerializeField] bool m_Enabled = true;
     internal override bool Enabled => m_Enabled;
-    public bool isActiveAndEnabled => m_Enabled && go.activeInHierarchy;
 
     public bool enabled
     {
@@ -196,7 +176,6 @@ public sealed class Coroutine : YieldInstruction
 {
     internal IEnumerator e;
     internal MonoBehaviour owner;
-    internal object wait;
     internal double until;
     internal bool done;
 }

@@ -42,7 +42,6 @@ public class CircleCollider2D : Collider2D
 public struct RaycastHit2D
 {
     public Collider2D collider;
-    public Vector2 point;
     public Transform transform => collider ? collider.transform : null;
 }
 
@@ -51,31 +50,22 @@ public struct LayerMask
     public static int GetMask(params string[] layerNames) =>
         layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
 
-    // "Layer_9" is layer 9, besides Unity's built-in names.
-    public static int NameToLayer(string layerName) => layerName switch
-    {
-        "Default" => 0,
-        "TransparentFX" => 1,
-        "Ignore Raycast" => 2,
-        "Water" => 4,
-        "UI" => 5,
-        _ => layerName != null && layerName.StartsWith("Layer_") && int.TryParse(layerName.Substring(6), out var n) && n >= 0 && n < 32 ? n : -1
-    };
+    // "Layer_9" is layer 9.
+    public static int NameToLayer(string layerName) =>
+        layerName != null && layerName.StartsWith("Layer_") && int.TryParse(layerName.Substring(6), out var n) && n >= 0 && n < 32 ? n : -1;
 }
 
 public static class Physics2D
 {
-    public const int DefaultRaycastLayers = -5;
-
     // Only point queries (a zero direction) are modelled: the enabled colliders on the mask's layers that hold the origin.
-    public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+    public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance, int layerMask)
     {
         int n = 0;
         if (direction != Vector2.zero)
             return 0;
         foreach (var c in Engine.Find<Collider2D>())
             if (n < results.Length && c.enabled && (layerMask & 1 << c.gameObject.layer) != 0 && c.OverlapPoint(origin))
-                results[n++] = new RaycastHit2D { collider = c, point = origin };
+                results[n++] = new RaycastHit2D { collider = c };
         return n;
     }
 }
@@ -99,15 +89,8 @@ public class Camera : Behaviour
     }
 }
 
-public class Renderer : Component
+public class SpriteRenderer : Component
 {
-    public bool enabled = true;
-}
-
-public class SpriteRenderer : Renderer
-{
-    public Sprite sprite;
-    public Color color = Color.white;
     public Vector2 size = Vector2.one; // host side: the sprite's extent in local units
 
     public Bounds bounds => new Bounds(transform.position, Collider2D.Scaled(size, transform.lossyScale));

@@ -12,8 +12,6 @@ public static class Time
 {
     static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
     public static float deltaTime { get; internal set; } = 1f / 60f;
-    public static float unscaledDeltaTime { get; internal set; } = 1f / 60f;
-    public static float timeScale { get; set; } = 1f;
     public static float time => (float)Engine.now;
     public static int frameCount { get; internal set; }
     public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
@@ -34,9 +32,9 @@ public static class Screen
     public static int height => 1080;
 }
 
-public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+public enum RuntimePlatform { IPhonePlayer = 8, LinuxPlayer = 13 }
 
-public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
 public enum SystemLanguage
 {
@@ -94,7 +92,6 @@ public static class PlayerPrefs
     public static string GetString(string key, string defaultValue = "") => prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
     public static void SetInt(string key, int value) => prefs[key] = value;
     public static void SetString(string key, string value) => prefs[key] = value ?? "";
-    public static void DeleteAll() => prefs.Clear();
 
     public static void Save()
     {
@@ -168,7 +165,6 @@ public sealed class RangeAttribute : PropertyAttribute
 [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 public sealed class RequireComponent : Attribute
 {
-    internal readonly Type[] types;
-    public RequireComponent(Type requiredComponent, Type requiredComponent2 = null, Type requiredComponent3 = null) =>
-        types = new[] { requiredComponent, requiredComponent2, requiredComponent3 };
+    internal readonly Type type;
+    public RequireComponent(Type requiredComponent) => type = requiredComponent;
 }
