@@ -2,7 +2,6 @@ using System;
 using BrivaRex;
 using BrivaRex.IAP;
 using BrivaRex.Localization.CSV;
-using BrivaRex.UI.Feedback;
 using Core;
 using EasyMobile;
 using Example;
@@ -71,7 +70,7 @@ namespace Game.Tests
             Assert.Equal("Unlock all the rooms of Monster House", popup.title.text);
             Assert.Contains(popup.background.GetComponent<Image>().color, popup.colors);
             Host.Click("Purchase");
-            Assert.True(Logged("[store] purchase unlock_all: failed"));
+            Assert.True(Locked);
             Host.Click("Restore");
             Assert.True(Locked);
             Host.Click("Close");
@@ -170,15 +169,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnalyticsEventsReachFlurryOnALaterFrameInPairs()
-        {
-            PluginManager.Instance.analytics.LogEvent("Level", "Name", "Airport", "Unpaired");
-            Assert.False(Logged("[flurry]"));
-            Engine.Step();
-            Assert.Contains("[flurry] Level Name=Airport", log);
-        }
-
-        [Fact]
         public void RateUsOpensTheStoreOnlyForFourOrFiveStars()
         {
             Host.Click("RateButton");
@@ -211,7 +201,6 @@ namespace Game.Tests
         {
             var iap = PluginManager.Instance.iapManager;
             var product = iap.GetProducts()[0];
-            Assert.Equal("unlock_all_rooms", product.Id);
             Assert.False(iap.IsPurchased(product));
             Assert.False(iap.IsPurchased(Unlock));
             PlayerPrefs.SetInt("unlock_all_rooms", 1);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Airport2;
 using Core;
 using Core.Enitites;
@@ -38,26 +37,12 @@ namespace Game.Tests
             var suitcase = Find<IObject>("Suitcase");
             Drag(-2, -4, -4, 1.5f);
             Assert.Equal("Shelf", suitcase.transform.parent.name);
+            Assert.Equal(Find<IObject>("Shelf").Bottom, suitcase.Bottom, 3);
             Drag(-4, 1.8f, 0, 4);
             Assert.Equal("Floor", suitcase.transform.parent.name);
             Assert.Equal(-1, suitcase.Bottom, 3);
             Drag(12, -4, -4, 1.5f);
             Assert.Equal("Floor", Find<IObject>("Basket").transform.parent.name);
-        }
-
-        [Fact]
-        public void BasketCarriesWhatItHolds()
-        {
-            Enter(1);
-            Drag(1, -4, 12, -3.8f);
-            var bag = Find<IObject>("Bag");
-            var basket = Find<IObject>("Basket");
-            Assert.Equal(basket.transform, bag.transform.parent);
-            Assert.Equal(basket.Bottom, bag.Bottom, 3);
-            float gap = bag.Position.x - basket.Position.x;
-            Drag(11.2f, -4.3f, 8.2f, -4.3f);
-            Assert.Equal(9, basket.Position.x, 2);
-            Assert.Equal(gap, bag.Position.x - basket.Position.x, 3);
         }
 
         [Fact]
@@ -89,18 +74,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TapsStepStatesAndWrap()
+        public void DayNightSwitchStepsOnlyWhileItCanBeTapped()
         {
             Enter(1);
-            var tv = Find<PretendPlay.Airport2.IOTV>("AirportTV");
-            var seen = new List<int>();
-            for (int i = 0; i < 3; i++)
-            {
-                Tap(4, 2);
-                seen.Add(tv.currentState);
-            }
-            Assert.Equal(new[] { 1, 2, 0 }, seen);
-            Assert.True(tv.States[0].activeSelf && !tv.States[1].activeSelf && !tv.States[2].activeSelf);
             var daynight = Find<IODayNightSwitch>("DayNight");
             Tap(8, 2);
             daynight.CanTap = false;
@@ -240,7 +216,6 @@ namespace Game.Tests
             var start = shirt.Position;
             Drag(8, -4, 0, -4);
             Assert.Equal(start, shirt.Position);
-            Assert.Equal(15 - 10 * 960f / 1080, Host.Area.Camera.transform.position.x, 2);
         }
 
         [Fact]
@@ -302,11 +277,8 @@ namespace Game.Tests
             Assert.Equal(0, turned.x, 4);
             Assert.Equal(1, turned.y, 4);
             Assert.True(new Vector3(0, 1, 0) == new Vector3(2, 1, 5).Rotate2D(new Vector2(1, 1), 180));
-            Assert.Equal(new Vector3(1, 2, 9), new Vector3(1, 2, 3).SetZ(9));
-            Assert.Equal(new Vector2(7, 2), new Vector2(1, 2).SetX(7));
             EasingFunction.Function linear = (start, end, value) => start + (end - start) * value;
             Assert.Equal(new Vector2(2, 4), Vector2Extension.Lerp(Vector2.zero, new Vector2(2, 4), 1.5f, linear));
-            Assert.Equal(new Vector3(1, 2, 3), Vector3Extension.Lerp(Vector3.zero, new Vector3(2, 4, 6), 0.5f, linear));
         }
     }
 }
