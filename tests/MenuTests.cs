@@ -161,6 +161,10 @@ namespace Game.Tests
             Assert.Equal("Hallo", german["hello"]);
             Assert.False(german.ContainsKey("bye"));
             Assert.Equal("Bye", new LocalizationData(lines, "French").data["Text"]["bye"]);
+            lines[0] = ";English;German";
+            Assert.Equal("Hallo", new LocalizationData(lines, "German").data["Text"]["hello"]);
+            PluginManager.Instance.Resources.Localization = new TextAsset("Key;English\r\n1;Text\r\nhello;Hello\r\n");
+            Assert.Equal("Hello", new LocalizationManager().GetText("hello", "default"));
             var localization = PluginManager.Instance.localization;
             Assert.Equal("No internet connection found", localization.GetText("no_internet", "default"));
             Assert.Equal("default", localization.GetText("missing", "default"));

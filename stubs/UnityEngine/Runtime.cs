@@ -144,7 +144,7 @@ public static class Resources
     }
 }
 
-[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+[AttributeUsage(AttributeTargets.Field)]
 public sealed class SerializeField : Attribute { }
 
 public sealed class HideInInspector : Attribute { }

@@ -39,7 +39,7 @@ namespace Core.Systems
         public float[] multilevelCameraTracks = new float[0];
         private Vector3 cameraPosition;
         public TrashSystem Trash { get; private set; }
-        [SerializeField]
+        [field: SerializeField]
         public IAudioSystem Audio { get; private set; }
         public IEMainGround mainGround;
 

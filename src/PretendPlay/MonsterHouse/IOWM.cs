@@ -78,11 +78,13 @@ namespace PretendPlay.MonsterHouse
         }
 
         /// <summary>
-        /// Advances the state once the wash clip has had time to finish.
+        /// Shows the still machine again and advances the state once the wash clip has had time to
+        /// finish.
         /// </summary>
         private IEnumerator Wait(float sec)
         {
             yield return new WaitForSeconds(sec);
+            SetAllActive(true);
             TryPlayAnimation();
         }
 

@@ -16,8 +16,8 @@ namespace BrivaRex.Localization.CSV
         {
             data = new Dictionary<string, Dictionary<string, object>>();
 
-            // IndexOf skips empty header cells, so the first cell must be empty for the minus one
-            // to line up. An unknown language gives -1 and falls back to the first block.
+            // IndexOf counts the first cell, over the id column, empty or not, so the minus one lines
+            // up. An unknown language gives -1 and falls back to the first block.
             int index = IndexOf(textLines[0].Split(new char[] { ';' }), language);
             
             index = index - 1; // start from 0
@@ -82,7 +82,10 @@ namespace BrivaRex.Localization.CSV
             foreach (var e in arr)
             {
                 if (string.IsNullOrEmpty(e))
+                {
+                    it++;
                     continue;
+                }
 
                 string s = e.ToLower();
                 string l = lang.ToLower();

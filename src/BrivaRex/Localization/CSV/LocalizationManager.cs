@@ -83,9 +83,8 @@ namespace BrivaRex.Localization.CSV
             // SystemLanguage names like "English" must match a header cell, ignoring case.
             var lang = Application.systemLanguage.ToString();
 
-            // Splitting on \n leaves \r in place for CRLF files, so the last cell on each row may
-            // end in it.
-            var srcData = csv.text.Split('\n');
+            // CRLF and LF files both split into rows with no \r left on the last cell.
+            var srcData = csv.text.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
 
             localizationData = new LocalizationData(srcData, lang);
 
