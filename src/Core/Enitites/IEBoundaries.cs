@@ -10,7 +10,7 @@ namespace Core.Enitites
         /// <summary>
         /// Gap kept between the released object and the boundary edge.
         /// </summary>
-        float multiplier = 0.1f;
+        float gap = 0.1f;
 
 		public override void Init ()
 		{
@@ -25,14 +25,14 @@ namespace Core.Enitites
 				float centerX = (Left + Right) / 2;
 				// Width is added to the gap, so the object on the left ends one width beyond the
 				// edge.
-				float dist = interactee.Width + multiplier;
+				float dist = interactee.Width + gap;
 				if (centerX > interactee.Position.x)
 					interactee.Position = interactee.PositionAfterSettingLeft (Left - dist);
 				else
 					interactee.Position = interactee.PositionAfterSettingRight (Right + dist);
 			} else if (direction.Equals (Direction.VERTICAL)) {
 				float centerY = (Top + Bottom) / 2;
-				float dist = multiplier;
+				float dist = gap;
                 if (centerY > interactee.Position.y)
                     interactee.Position = interactee.PositionAfterSettingTop(Bottom - dist);
                 else

@@ -53,9 +53,9 @@ namespace PretendPlay.Airport2
         /// Id 8 opens the towel, 100 is refused without changing its shape, and any other id closes
         /// it before the base handling.
         /// </summary>
-        public override bool OnHandleInteractor(IEntity intercator)
+        public override bool OnHandleInteractor(IEntity interactor)
         {
-            switch (intercator.id)
+            switch (interactor.id)
             {
                 case 8:
                     OpenTowel();
@@ -69,7 +69,7 @@ namespace PretendPlay.Airport2
                     break;
             }
 
-            return base.OnHandleInteractor(intercator);
+            return base.OnHandleInteractor(interactor);
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace PretendPlay.MonsterHouse
         public GameObject[] states;
         public GameObject animObject;
         public GameObject stillObject;
-        private Vector2 closeColliderOffset, closeColloderSize;
+        private Vector2 closeColliderOffset, closeColliderSize;
         public Vector2 openColliderOffset, openColliderSize;
         public int currentState;
         private IOTowel towel;
@@ -26,7 +26,7 @@ namespace PretendPlay.MonsterHouse
             closeColliderOffset = TouchCollider.offset;
             // The touch collider is assumed to be a BoxCollider2D; the closed shape is captured
             // once here and restored at state 0.
-            closeColloderSize = (TouchCollider as BoxCollider2D).size;
+            closeColliderSize = (TouchCollider as BoxCollider2D).size;
         }
 
         public override bool OnTap(Vector2 worldPos, int pointerId)
@@ -62,7 +62,7 @@ namespace PretendPlay.MonsterHouse
             // and the main collider is disabled.
             if (currentState == 0)
             {
-                SetTouchCollider(closeColliderOffset, closeColloderSize);
+                SetTouchCollider(closeColliderOffset, closeColliderSize);
                 MainCollider.enabled = false;
 
                 if (IsHolder())

@@ -122,9 +122,9 @@ namespace PretendPlay.MonsterHouse
         /// <summary>
         /// Volume is an int here, so only 0 or 1 can be set.
         /// </summary>
-        private void SetBGVolume(int a)
+        private void SetBGVolume(int volume)
         {
-            GameManager.Instance.audioSource.volume = a;
+            GameManager.Instance.audioSource.volume = volume;
         }
 
 
