@@ -16,7 +16,7 @@ namespace Core
         protected override IEnumerable<IObject> OverlappingListeners(Vector2 worldPos)
         {
             Physics2D.RaycastNonAlloc(worldPos, zeroVector, raycastHits,
-                500f, LayerMask.GetMask("Layer_9"));
+                500f, LayerMask.GetMask(Layer.TOUCHABLE_9));
             
             // Only the scrolling listener is yielded, so no other object receives the touch.
             yield return iSystem.ScrollingListner;

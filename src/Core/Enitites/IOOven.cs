@@ -212,13 +212,13 @@ namespace Core.Enitites
                 }
 
             // A cooked item placed inside gets a new plate at holdPoint.
-            GameObject go = Instantiate(platePrefab) as GameObject;
+            GameObject go = Instantiate(platePrefab);
             IOPlateSimple p = go.GetComponent<IOPlateSimple>();
             p.isSpawned = true;
             p.SetParent(this);
             p.LocalPosition = holdPoint;
             p.SetISystem(iSystem);
-            p.PlaceEatable((child as IObject));
+            p.PlaceEatable(child as IObject);
         }
     }
 }

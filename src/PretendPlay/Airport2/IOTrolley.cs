@@ -49,7 +49,7 @@ namespace PretendPlay.Airport2
                 pos.z = origZ;
                 pos.x = Mathf.Clamp(pos.x, leftLimitX, rightLimitX);
                 Position = pos;
-                OnMoved(((Vector2)transform.position - prevPos));
+                OnMoved((Vector2)transform.position - prevPos);
             }
         }
 

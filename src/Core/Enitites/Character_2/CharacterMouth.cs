@@ -31,7 +31,7 @@ namespace Core.Enitites.Character_2
                 StartCoroutine(EatAnimation());
 
                 iSystem.Audio.PlayOneShot (eatingClip);
-                iSystem.Trash.Dump (interactee as IObject);
+                iSystem.Trash.Dump (interactee);
                 return true;
             }
             return false;
